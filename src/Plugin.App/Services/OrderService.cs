@@ -255,7 +255,7 @@ namespace Plugin.App.Services
                 {
                     try
                     {
-                        var toCancelOrder = PluginContext.Operations.GetDeliveryOrderById(orderId) ??
+                        IDeliveryOrder toCancelOrder = PluginContext.Operations.GetDeliveryOrderById(orderId) ??
                                             throw new ArgumentNullException(nameof(toCancelOrder),
                                                 $@"Failed to get order #{order.Number}");
 

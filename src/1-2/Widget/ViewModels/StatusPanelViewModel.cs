@@ -14,6 +14,7 @@ using Plugin.Sdk.Wpf.Views;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows.Threading;
+using ILogger = Serilog.ILogger;
 
 namespace Plugin.App.Wpf.ViewModel.Widget
 {

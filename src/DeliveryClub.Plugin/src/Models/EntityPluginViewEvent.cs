@@ -14,5 +14,14 @@ namespace Plugin.App.Models
 
         public string Comment { get; }
 
+        public EntityPluginViewEvent(T entity, OrderViewState state, DeliveryCancelCauseDto cancelCause = null, double height = 0, string comment = null)
+        {
+            Entity = entity;
+            State = state;
+            CancelCause = cancelCause;
+            Height = height;
+            Comment = comment;
+        }
+
     }
 }

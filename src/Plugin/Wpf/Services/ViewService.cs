@@ -10,6 +10,8 @@ using Plugin.Sdk.Wpf.Enums;
 using Plugin.Sdk.Wpf.Helpers;
 using Plugin.Sdk.Wpf.Interfaces;
 using Serilog;
+using Splat;
+using ILogger = Serilog.ILogger;
 
 namespace Plugin.App.Services
 {

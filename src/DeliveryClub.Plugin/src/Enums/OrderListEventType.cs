@@ -1,0 +1,10 @@
+namespace Plugin.App.Enums
+{
+    public enum OrderListEventType
+    {
+        Add,
+        Create,
+        Update,
+        Remove
+    }
+}

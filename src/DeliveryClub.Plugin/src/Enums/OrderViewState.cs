@@ -1,0 +1,13 @@
+namespace Plugin.App.Enums
+{
+    public enum OrderViewState
+    {
+        Order,
+        Information,
+        CauseComment,
+        CauseList,
+        NoDishCause,
+        CancelCard,
+        ConfirmCard
+    }
+}

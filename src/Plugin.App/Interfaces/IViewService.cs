@@ -1,0 +1,11 @@
+using Resto.Front.Api.UI;
+
+namespace Plugin.App.Interfaces
+{
+    public interface IViewService
+    {
+        void ShowConfiguration(IViewManager viewManager);
+
+        void ShowWidget();
+    }
+}
