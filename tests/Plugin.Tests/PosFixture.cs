@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using LazyCache;
 using Plugin.App.Models;
 using Plugin.App.Services;
@@ -42,6 +43,8 @@ namespace Plugin.Tests
             Pos.AddOrder(order);
             return order;
         }
+
+        public static void WaitUntil(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 5000));
 
         public void Dispose()
         {

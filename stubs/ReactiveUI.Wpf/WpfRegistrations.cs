@@ -47,7 +47,8 @@ namespace ReactiveUI.Wpf
             : null;
     }
 
-    public static class Registrations
+    /// <summary>Called by the plug-in once its UI thread runs (ReactiveUI itself would look for a class named Registrations).</summary>
+    public static class WpfRegistrations
     {
         public static void Register(IMutableDependencyResolver resolver, Dispatcher dispatcher)
         {
