@@ -9,6 +9,11 @@ namespace Plugin.App.Wpf.View.Widget
         public static readonly DependencyProperty ViewModelProperty = DependencyProperty.Register(nameof(ViewModel), typeof(WidgetViewModel), typeof(WidgetView),
             new PropertyMetadata(null, (view, args) => ((WidgetView)view).DataContext = args.NewValue));
 
+        public WidgetView()
+        {
+            InitializeComponent();
+        }
+
         public WidgetViewModel ViewModel
         {
             get => (WidgetViewModel)GetValue(ViewModelProperty);
