@@ -20,6 +20,11 @@ namespace Resto.Front.Api
         public static ICredentials Credentials { get; set; }
     }
 
+    /// <summary>What the host loads: a public class with a parameterless constructor, disposed when the plug-in is unloaded.</summary>
+    public interface IFrontPlugin : IDisposable
+    {
+    }
+
     public interface IOperationService
     {
         IReadOnlyList<IDeliveryOrder> GetDeliveryOrders();
