@@ -175,7 +175,7 @@ public class OrderViewModel : BaseCardViewModel
                                 }
                             });
                         }
-                    });
+                    }).DisposeWith(Disposable);
 
             this.WhenAnyValue(x => x.Status)
                 .Where(q => q == DeliveryOrderStatus.Overdue)
