@@ -1,5 +1,8 @@
 #pragma warning disable CS1591
 
+using System.Reactive.Disposables;
+using ReactiveUI;
+
 namespace Plugin.App.Wpf.View {
     
     
@@ -97,26 +100,26 @@ namespace Plugin.App.Wpf.View {
         /// </summary>
         public WidgetSettingsView() {
             InitializeComponent();
-            ReactiveUI.ViewForMixins.WhenActivated(this, ((System.Action<System.Reactive.Disposables.CompositeDisposable>)((dispose) => {
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.BindTo<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, object>(ReactiveUI.WhenAnyMixin.WhenAnyValue<WidgetSettingsView, Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel>(this, (x) => x.ViewModel), this, (x) => x.DataContext), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, bool, System.Nullable<bool>>(this, this.ViewModel, (vm) => vm.IsEnableSoundNotification, (v) => v.IsEnableSoundNotificationCheckBox.IsChecked), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.OneWayBind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, System.Windows.Media.DrawingImage, System.Windows.Media.ImageSource>(this, this.ViewModel, (vm) => vm.QrCode, (v) => v.QrCode.Source), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.CommandBinder.BindCommand<WidgetSettingsView, Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, System.Windows.Input.ICommand, System.Windows.Controls.Button>(this, this.ViewModel, (vm) => vm.AcceptSettingsCommand, (v) => v.AcceptSettingsButton), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.YandexSourceTextBox.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.DeliveryClubSourceTextBox.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.OwnDeliverySource.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.OtherSource.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.MinutesToChangeStatus.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.StepTimeTransferDelivery.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, Resto.Front.Api.UI.IViewManager, Resto.Front.Api.UI.IViewManager>(this, this.ViewModel, (vm) => vm.ViewManager, (v) => v.StepTimeTransferPreorder.ViewManager), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, string, string>(this, this.ViewModel, (vm) => vm.YandexEatSource, (v) => v.YandexSourceTextBox.Text), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, string, string>(this, this.ViewModel, (vm) => vm.DeliveryClubSource, (v) => v.DeliveryClubSourceTextBox.Text), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, string, string>(this, this.ViewModel, (vm) => vm.OwnDeliverySource, (v) => v.OwnDeliverySource.Text), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, string, string>(this, this.ViewModel, (vm) => vm.OtherSource, (v) => v.OtherSource.Text), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, int, string>(this, this.ViewModel, (vm) => vm.MinutesToChangeStatus, (v) => v.MinutesToChangeStatus.Text), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, int, string>(this, this.ViewModel, (vm) => vm.StepTimeTransferDelivery, (v) => v.StepTimeTransferDelivery.Text), dispose);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.Bind<Plugin.App.Wpf.ViewModel.WidgetSettingsViewModel, WidgetSettingsView, int, string>(this, this.ViewModel, (vm) => vm.StepTimeTransferPreorder, (v) => v.StepTimeTransferPreorder.Text), dispose);
-            })));
+            this.WhenActivated(dispose => {
+                this.WhenAnyValue(x => x.ViewModel).BindTo(this, x => x.DataContext).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.IsEnableSoundNotification, v => v.IsEnableSoundNotificationCheckBox.IsChecked).DisposeWith(dispose);
+                this.OneWayBind(ViewModel, vm => vm.QrCode, v => v.QrCode.Source).DisposeWith(dispose);
+                this.BindCommand(ViewModel, vm => vm.AcceptSettingsCommand, v => v.AcceptSettingsButton).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.YandexSourceTextBox.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.DeliveryClubSourceTextBox.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.OwnDeliverySource.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.OtherSource.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.MinutesToChangeStatus.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.StepTimeTransferDelivery.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.ViewManager, v => v.StepTimeTransferPreorder.ViewManager).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.YandexEatSource, v => v.YandexSourceTextBox.Text).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.DeliveryClubSource, v => v.DeliveryClubSourceTextBox.Text).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.OwnDeliverySource, v => v.OwnDeliverySource.Text).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.OtherSource, v => v.OtherSource.Text).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.MinutesToChangeStatus, v => v.MinutesToChangeStatus.Text).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.StepTimeTransferDelivery, v => v.StepTimeTransferDelivery.Text).DisposeWith(dispose);
+                this.Bind(ViewModel, vm => vm.StepTimeTransferPreorder, v => v.StepTimeTransferPreorder.Text).DisposeWith(dispose);
+            });
         }
         
         object ReactiveUI.IViewFor.ViewModel {

@@ -1,5 +1,8 @@
 #pragma warning disable CS1591
 
+using System.Reactive.Disposables;
+using ReactiveUI;
+
 namespace Plugin.App.Wpf.View.Widget {
     
     
@@ -48,12 +51,12 @@ namespace Plugin.App.Wpf.View.Widget {
         /// </summary>
         public StatusPanelView() {
             InitializeComponent();
-            ReactiveUI.ViewForMixins.WhenActivated(this, ((System.Action<System.Reactive.Disposables.CompositeDisposable>)((d) => {
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.OneWayBind<Plugin.App.Wpf.ViewModel.Widget.StatusPanelViewModel, StatusPanelView, int, string>(this, this.ViewModel, (vm) => vm.CountDeliveryOrders, (v) => v.DeliveryOrderCount.Text), d);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.OneWayBind<Plugin.App.Wpf.ViewModel.Widget.StatusPanelViewModel, StatusPanelView, int, string>(this, this.ViewModel, (vm) => vm.EntityOrderStatusCollection.New.Count, (v) => v.NewOrdersCount.Text), d);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.OneWayBind<Plugin.App.Wpf.ViewModel.Widget.StatusPanelViewModel, StatusPanelView, int, string>(this, this.ViewModel, (vm) => vm.EntityOrderStatusCollection.Overdue.Count, (v) => v.OverdueOrdersCount.Text), d);
-                System.Reactive.Disposables.DisposableMixins.DisposeWith(ReactiveUI.PropertyBindingMixins.OneWayBind<Plugin.App.Wpf.ViewModel.Widget.StatusPanelViewModel, StatusPanelView, int, string>(this, this.ViewModel, (vm) => vm.EntityOrderStatusCollection.Pending.Count, (v) => v.PendingOrdersCount.Text), d);
-            })));
+            this.WhenActivated(d => {
+                this.OneWayBind(ViewModel, vm => vm.CountDeliveryOrders, v => v.DeliveryOrderCount.Text).DisposeWith(d);
+                this.OneWayBind(ViewModel, vm => vm.EntityOrderStatusCollection.New.Count, v => v.NewOrdersCount.Text).DisposeWith(d);
+                this.OneWayBind(ViewModel, vm => vm.EntityOrderStatusCollection.Overdue.Count, v => v.OverdueOrdersCount.Text).DisposeWith(d);
+                this.OneWayBind(ViewModel, vm => vm.EntityOrderStatusCollection.Pending.Count, v => v.PendingOrdersCount.Text).DisposeWith(d);
+            });
         }
         
         public Plugin.App.Wpf.ViewModel.Widget.StatusPanelViewModel ViewModel {
