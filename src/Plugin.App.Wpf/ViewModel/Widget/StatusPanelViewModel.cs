@@ -97,17 +97,17 @@ namespace Plugin.App.Wpf.ViewModel.Widget
 
         private void RemoveOrderStatus(EntityOrderStatus orderStatus)
         {
-            if (EntityOrderStatusCollection.New.Any((q => q.OrderId == orderStatus.OrderId)))
+            if (EntityOrderStatusCollection.New.Any(q => q.OrderId == orderStatus.OrderId))
             {
                 EntityOrderStatusCollection.New.Remove(EntityOrderStatusCollection.New.FirstOrDefault(q => q.OrderId == orderStatus.OrderId));
             }
 
-            if (EntityOrderStatusCollection.Overdue.Any((q => q.OrderId == orderStatus.OrderId)))
+            if (EntityOrderStatusCollection.Overdue.Any(q => q.OrderId == orderStatus.OrderId))
             {
                 EntityOrderStatusCollection.Overdue.Remove(EntityOrderStatusCollection.Overdue.FirstOrDefault(q => q.OrderId == orderStatus.OrderId));
             }
 
-            if (EntityOrderStatusCollection.Pending.Any((q => q.OrderId == orderStatus.OrderId)))
+            if (EntityOrderStatusCollection.Pending.Any(q => q.OrderId == orderStatus.OrderId))
             {
                 EntityOrderStatusCollection.Pending.Remove(EntityOrderStatusCollection.Pending.FirstOrDefault(q => q.OrderId == orderStatus.OrderId));
             }
