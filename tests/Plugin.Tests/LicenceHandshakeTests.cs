@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using LazyCache;
 using MessageQueue.RabbitMq;
 using Plugin.App.Extensions;
@@ -45,6 +46,25 @@ namespace Plugin.Tests
 
             Assert.True(announced.TryTake(out terminal, 5000));
             Assert.False(terminal.IsStarted);
+        }
+
+        [Fact]
+        public void DisposedTerminalAnnouncesItsStopOnce()
+        {
+            using var pos = new PosFixture();
+            var messages = new MessageService();
+            var announced = new BlockingCollection<Terminal>();
+            messages.Subscribe("test", LicensingServer.Exchange, $"terminal.{pos.Pos.Terminal.Id}", (_, e) => announced.Add(e.Body.ToArray().GetData<Terminal>()));
+
+            var owner = new Thread(() => new WidgetService(Logger.None, messages, pos.Pos, null, new CachingService()).Dispose());
+            owner.Start();
+            owner.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.True(announced.TryTake(out var terminal, 5000));
+            Assert.False(terminal.IsStarted);
+            Assert.False(announced.TryTake(out _, 500));
         }
     }
 }

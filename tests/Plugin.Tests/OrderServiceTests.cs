@@ -85,6 +85,18 @@ namespace Plugin.Tests
             Assert.Null(order.ItemList[0].PrintTime);
         }
 
+        [Fact]
+        public void ConfirmOfAnOrderGoneFromThePosNamesTheOrderAndKeepsIt()
+        {
+            using var pos = new PosFixture();
+            var order = pos.AddOrder();
+            RxPluginEventHelper.ViewIsOrderChanged.OnNext(true);
+            lock (pos.Pos.Orders) pos.Pos.Orders.Remove(order);
+
+            Assert.Equal("orderId", Assert.Throws<ArgumentNullException>(() => pos.Orders.ConfirmOrder(order.Id)).ParamName);
+            Assert.Single(pos.Orders.GetDeliveryOrders());
+        }
+
         private static (PosFixture, DeliveryOrder, CancelAnimationViewModel, CancelCause) PrepareCancel(bool sessionOpen)
         {
             var pos = new PosFixture();
@@ -112,7 +124,7 @@ namespace Plugin.Tests
                 Assert.Equal(PaymentStatus.New, order.PaymentList[0].Status);
                 Assert.Same(cause, order.CancelCause);
                 Assert.Equal("late", order.CancelComment);
-                Assert.Empty(pos.Orders.GetDeliveryOrders());
+                PosFixture.WaitUntil(() => pos.Orders.GetDeliveryOrders().Count == 0);
             }
         }
 
@@ -127,6 +139,24 @@ namespace Plugin.Tests
                 Assert.Single(pos.Pos.ErrorMessages);
                 Assert.Equal(OrderStatus.New, order.Status);
                 Assert.Equal(PaymentStatus.Processed, order.PaymentList[0].Status);
+                Assert.Single(pos.Orders.GetDeliveryOrders());
+            }
+        }
+
+        [Fact]
+        public async Task CancelWithACauseThePosNoLongerHasKeepsTheOrderAndSaysWhy()
+        {
+            var (pos, order, card, cause) = PrepareCancel(sessionOpen: true);
+            using (pos)
+            {
+                pos.Pos.CancelCauses.Remove(cause);
+
+                await card.CompletedCommand.Execute();
+
+                PosFixture.WaitUntil(() => pos.Logged.Exists(e => e.Exception != null));
+                Assert.StartsWith("Failed to get cancellation reason", pos.Logged.Single(e => e.Exception != null).Exception.Message);
+                Assert.Single(pos.Pos.ErrorMessages);
+                Assert.Equal(OrderStatus.New, order.Status);
                 Assert.Single(pos.Orders.GetDeliveryOrders());
             }
         }

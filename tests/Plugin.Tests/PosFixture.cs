@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using LazyCache;
@@ -7,7 +8,8 @@ using Plugin.App.Services;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.InMemory;
-using Serilog.Core;
+using Serilog;
+using Serilog.Events;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,11 +23,13 @@ namespace Plugin.Tests
         public readonly PluginConfigurationService Configuration;
         public readonly NotificationService Notifications = new NotificationService();
         public readonly OrderService Orders;
+        /// <summary>What the order service logs (the filter keeps the events from any sink).</summary>
+        public readonly List<LogEvent> Logged = new List<LogEvent>();
 
         public PosFixture()
         {
-            Configuration = new PluginConfigurationService(Pos, new CachingService(), Logger.None);
-            Orders = new OrderService(Logger.None, new CachingService(), Pos.Credentials, Pos, Pos, Notifications, Configuration);
+            Configuration = new PluginConfigurationService(Pos, new CachingService(), Serilog.Core.Logger.None);
+            Orders = new OrderService(new LoggerConfiguration().Filter.ByExcluding(e => { lock (Logged) Logged.Add(e); return true; }).CreateLogger(), new CachingService(), Pos.Credentials, Pos, Pos, Notifications, Configuration);
         }
 
         public DeliveryOrder AddOrder(OrderStatus status = OrderStatus.New, OrderItemStatus itemStatus = OrderItemStatus.Added,

@@ -209,7 +209,7 @@ namespace Plugin.App.Services
             try
             {
                 var deliveryOrder = PluginContext.Operations.GetDeliveryOrderById(orderId) ??
-                                    throw new ArgumentNullException($@"Could not find order #{orderId}");
+                                    throw new ArgumentNullException(nameof(orderId), $@"Could not find order #{orderId}");
 
                 var editSession = PluginContext.Operations.CreateEditSession();
                 editSession.ChangeDeliveryConfirmTime(DateTime.Now, deliveryOrder);
@@ -260,8 +260,8 @@ namespace Plugin.App.Services
                                                 $@"Failed to get order #{order.Number}");
 
                         var cancelCause = PluginContext.Operations.GetDeliveryCancelCauseById(cancelCauseId) ??
-                                          throw new ArgumentException("cause",
-                                              $@"Failed to get cancellation reason for order #{order.Number}");
+                                          throw new ArgumentException(
+                                              $@"Failed to get cancellation reason for order #{order.Number}", "cause");
 
                         comment ??= "unknown cause comment";
 
@@ -297,6 +297,8 @@ namespace Plugin.App.Services
                             cancelCause.Name,
                             comment
                         );
+
+                        _orderList.Remove(order);
                     }
                     catch (ConstraintViolationException exception)
                     {
@@ -321,8 +323,6 @@ namespace Plugin.App.Services
                         _logger?.Error(e, "Error canceling order: {ExMessage}", e.Message);
                     }
                 });
-
-                _orderList.Remove(order);
             }
         }
 

@@ -131,6 +131,7 @@ namespace Plugin.App.Services
         {
             Stop();
             _disposable?.Dispose();
+            GC.SuppressFinalize(this);
         }
     }
 }
