@@ -18,7 +18,7 @@ using ILogger = Serilog.ILogger;
 
 namespace Plugin.App.Wpf.ViewModel.Widget
 {
-    public class StatusPanelViewModel : ReactiveObject, IRoutableViewModel
+    public class StatusPanelViewModel : ReactiveObject, IRoutableViewModel, IDisposable
     {
         private readonly CompositeDisposable _disposable = new CompositeDisposable();
         private readonly ILogger _logger;
@@ -111,6 +111,11 @@ namespace Plugin.App.Wpf.ViewModel.Widget
             {
                 EntityOrderStatusCollection.Pending.Remove(EntityOrderStatusCollection.Pending.FirstOrDefault(q => q.OrderId == orderStatus.OrderId));
             }
+        }
+
+        public void Dispose()
+        {
+            _disposable?.Dispose();
         }
     }
 

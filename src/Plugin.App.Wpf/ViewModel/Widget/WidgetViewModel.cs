@@ -22,7 +22,7 @@ using Splat;
 
 namespace Plugin.App.Wpf.ViewModel.Widget;
 
-public partial class WidgetViewModel : ReactiveObject, IRoutableViewModel
+public partial class WidgetViewModel : ReactiveObject, IRoutableViewModel, IDisposable
 {
     private readonly CompositeDisposable                 _disposable;
     private readonly Resto.Front.Api.IOperationService   _operationService;
@@ -100,7 +100,12 @@ public partial class WidgetViewModel : ReactiveObject, IRoutableViewModel
 
         this.WhenAnyValue(x => x.OrderList.Count).BindTo(this, x => x.CountOrder).DisposeWith(_disposable);
 
-        RxPluginEventHelper.ChangeOrderView.Subscribe(ChangedView);
+        RxPluginEventHelper.ChangeOrderView.Subscribe(ChangedView).DisposeWith(_disposable);
+    }
+
+    public void Dispose()
+    {
+        _disposable?.Dispose();
     }
 
     private delegate void ChangeViewHandler(EntityPluginViewEvent<IDeliveryOrder> viewEvent);
