@@ -73,7 +73,8 @@ public partial class WidgetViewModel : ReactiveObject, IRoutableViewModel, IDisp
         {
             if (changedValue.Reason == ChangeReason.Add)
             {
-                OrderList.Add(new OrderDto
+                // The sort's place for the order; a reset (a batch over the threshold) gives none, and it goes last.
+                OrderList.Insert(changedValue.CurrentIndex < 0 ? OrderList.Count : changedValue.CurrentIndex, new OrderDto
                 {
                     Order   = changedValue.Current,
                     OrderId = changedValue.Current.Id,
